@@ -536,7 +536,7 @@ public class GameHandler : MonoBehaviour
         {
             // eggCount only drops for eggs destroyed here.
             if (eggStations[i].destroyIfLower(currentWaterHeight))
-                eggCount--;
+                { eggCount--; increaseCounter(GameCounters.EggsLost); }
         }
     }
 
