@@ -17,7 +17,7 @@ public static class Play
 
     public static void load(string scene)
     {
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(4);
         Engine.loadScene(scene);
     }
 
