@@ -54,7 +54,7 @@ public static class Program
     }
 
     /// <summary>
-    /// The scene and time, the water, the players, the camera, the dinos (state and place), eggs and splashes, then
+    /// The scene and time, the water, the players, the camera, the dinos (state and place), eggs (place) and splashes, then
     /// each active panel and UI text.
     /// </summary>
     static void show()
@@ -67,7 +67,8 @@ public static class Program
                 screen += " " + player.name + " " + player.transform.position;
             screen += " camera " + GameObject.Find("Camera").transform.position;
             screen += " dinos " + Boid.getAll().Count + " (" + string.Join(", ", Boid.getAll().Select(b => b.state + " " + b.transform.position)) + ")";
-            screen += " eggs " + GameObject.FindGameObjectsWithTag("Egg").Length
+            GameObject[] eggs = GameObject.FindGameObjectsWithTag("Egg");
+            screen += " eggs " + eggs.Length + " (" + string.Join(", ", eggs.Select(e => e.transform.position)) + ")"
                 + " splashes " + UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "Splash(Clone)");
         }
         Console.WriteLine(screen);
