@@ -228,12 +228,11 @@ public class GameTests
         Transform camera = find("Camera");
         Transform pivot = find("Pivot");
         hold(5.0f, "OverviewCamera");
-        Assert.Equal(-10.0f, find("HoldView").position.x, 3);
-        Assert.Equal(40.0f, camera.position.y, 2);
+        near(find("HoldView").position, camera.position);
         find("Player1").position = new Vector3(5.0f, 3.0f, 0.0f);
         Engine.run(5.0f);
-        Assert.Equal(13.0f, camera.position.y, 2);
-        Assert.Equal(5.0f, pivot.position.x, 2);
+        near(find("DefaultView").position, camera.position);
+        near(new Vector3(5.0f, 3.0f, 0.0f), pivot.position);
 
         GameObject parent = new GameObject("Parent");
         parent.transform.rotation = Quaternion.LookRotation(new Vector3(1.0f, 0.0f, 0.0f), Vector3.up);
@@ -241,7 +240,7 @@ public class GameTests
         pivot.GetComponent<DampToTransform>().setLocalSpace = true;
         find("Player1").position = new Vector3(-5.0f, 1.5f, 0.0f);
         Engine.run(5.0f);
-        Assert.Equal(-5.0f, pivot.position.x, 2);
+        near(new Vector3(-5.0f, 1.5f, 0.0f), pivot.position);
     }
 
     [Fact]
