@@ -54,8 +54,8 @@ public static class Program
     }
 
     /// <summary>
-    /// The scene and time, the water, the players, the camera, the dinos (state and place), eggs (place) and splashes, then
-    /// each active panel and UI text.
+    /// The scene and time, the water, the players, the camera, the dinos (state and place), the eggs
+    /// (place) and splashes, then each active panel, UI text and slider.
     /// </summary>
     static void show()
     {
