@@ -18,9 +18,11 @@ public class DampToTransform : MonoBehaviour {
 	void Update () {
 		// Local mode converts the target's world position into the parent's space; without a
 		// parent, local and world positions coincide.
-		if (setLocalSpace)
+		if (setLocalSpace && position)
 			_transform.localPosition = Tools.damp(_transform.localPosition,_transform.parent != null ? _transform.parent.InverseTransformPoint(targetTransform.position):targetTransform.position, dampning, Time.deltaTime);
-		else
+		else if (position)
 			_transform.position = Tools.damp(_transform.position,targetTransform.position, dampning, Time.deltaTime);
+		if (rotation)
+			_transform.rotation = Tools.damp(_transform.rotation,targetTransform.rotation, dampning, Time.deltaTime);
 	}
 }

@@ -241,6 +241,13 @@ public class GameTests
         find("Player1").position = new Vector3(-5.0f, 1.5f, 0.0f);
         Engine.run(5.0f);
         near(new Vector3(-5.0f, 1.5f, 0.0f), pivot.position);
+
+        pivot.GetComponent<DampToTransform>().position = false;
+        find("Player1").rotation = parent.transform.rotation;
+        find("Player1").position = new Vector3(5.0f, 3.0f, 0.0f);
+        Engine.run(5.0f);
+        near(new Vector3(-5.0f, 1.5f, 0.0f), pivot.position);
+        near(new Vector3(1.0f, 0.0f, 0.0f), pivot.rotation * new Vector3(0.0f, 0.0f, 1.0f));
     }
 
     [Fact]
