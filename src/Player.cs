@@ -19,6 +19,8 @@ public class Player : MonoBehaviour
     public int playerNum;
     public bool shout;
     private int shoutCounter;
+    // Set in Update, where a press is seen, and taken by the next fixed step's Shout.
+    private bool actionPressed;
 
     private float dashCounter;
 
@@ -46,6 +48,7 @@ public class Player : MonoBehaviour
     void OnEnable()
     {
         lastRotation = rotTransform.rotation;
+        actionPressed = false;
     }
 
     void OnDestroy()
@@ -54,18 +57,30 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
+    /// Read the presses once a frame; a frame may have no fixed step or several.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetButtonDown(playerNum == 1 ? "p1_action" : "p2_action"))
+            actionPressed = true;
+
+        if (Input.GetKeyDown(KeyCode.Escape))
+            SceneManager.LoadScene("Menu");
+    }
+
+    /// <summary>
     /// Do the movement calc and the shout input.
     /// </summary>
     void FixedUpdate()
     {
-        // True only during the fixed step in which the action button was pressed.
+        // True only during the fixed step that takes an action button press.
         shout = false;
 
         Vector3 pos = transform.position;
         Vector2 direction = Vector2.zero;
         if (playerNum == 1)
         {
-            if (Input.GetButtonDown("p1_action"))
+            if (actionPressed)
                 Shout();
 
             // moveSpeed is applied per fixed step, not per second: at 50 steps per second, 0.1
@@ -75,7 +90,7 @@ public class Player : MonoBehaviour
         }
         else if (playerNum == 2)
         {
-            if (Input.GetButtonDown("p2_action"))
+            if (actionPressed)
                 Shout();
 
             direction.x = moveSpeed * Input.GetAxis("p2_horizontal");
@@ -109,14 +124,12 @@ public class Player : MonoBehaviour
             Quaternion targetRot = Quaternion.LookRotation(new Vector3(direction.x, 0.0f, direction.y), Vector3.up);
             rotTransform.rotation = Tools.damp(rotTransform.rotation, targetRot, rotationDampning, Time.fixedDeltaTime);
         }
-
-        if (Input.GetKeyDown(KeyCode.Escape))
-            SceneManager.LoadScene("Menu");
     }
 
     private void Shout()
     {
         shout = true;
+        actionPressed = false;
         shoutCounter = 1;
 
         if (shoutAnimator != null)
