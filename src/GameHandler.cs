@@ -135,7 +135,7 @@ public class GameHandler : MonoBehaviour
             
             for (int i = 0; i < levels.Length; i++)
             {
-                Color col = Color.Lerp(Color.red, Color.yellow, (float)i / (float)levels.Length);
+                Color col = Color.Lerp(Color.red, Color.yellow, (float)i / levels.Length);
                 col.a = 0.5f;
                 Gizmos.color = col;
                 Gizmos.DrawCube(pos + Vector3.up * levels[i].height, previewSize);
@@ -508,7 +508,7 @@ public class GameHandler : MonoBehaviour
             // The first egg is tried with eggSpawnChance^eggCount and later eggs with
             // eggSpawnChance; the first failed roll stops spawning. With eggCount 0 the first egg
             // is certain whenever a station qualifies.
-            float chanceToTry = Mathf.Pow(eggSpawnChance, (float)eggCount);
+            float chanceToTry = Mathf.Pow(eggSpawnChance, eggCount);
 
             for (int i = eggCount; i < maxEggCount && eggCount < maxEggCount && selection.Count > 0; ++i)
             {
