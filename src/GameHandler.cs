@@ -424,12 +424,11 @@ public class GameHandler : MonoBehaviour
     {
         if (gameTimeText != null)
         {
-            // Here `seconds` holds whole minutes and `rest` the seconds: 125 s left shows "2:05".
-            // The value never drops below 0.
+            // 125 s left shows "2:05". The value never drops below 0.
             int time = Mathf.Max(0, Mathf.RoundToInt(gameTime - Time.time + gameTimerStart));
-            int seconds = time / 60;
-            int rest = time % 60;
-            gameTimeText.text = seconds.ToString() + ":" + (rest < 10 ? "0" : "") + rest.ToString();
+            int minutes = time / 60;
+            int seconds = time % 60;
+            gameTimeText.text = minutes.ToString() + ":" + (seconds < 10 ? "0" : "") + seconds.ToString();
         }
     }
 
