@@ -308,11 +308,11 @@ public class GameHandler : MonoBehaviour
             if (elapsed > transitionTime)
             {
                 currentWaterHeight = levels[transitionLevel].height;
-                int tmp = transitionLevel;
+                int reachedLevel = transitionLevel;
                 // The next step continues in the same direction. If currentLevel was at or above
                 // transitionLevel the water was falling, so it steps down.
                 transitionLevel += currentLevel >= transitionLevel ? -1 : 1;
-                currentLevel = tmp;
+                currentLevel = reachedLevel;
                 wait(levels[currentLevel].waitTime);
                 // Runs after the height has snapped to the level, so stations still under water
                 // lose their eggs.
